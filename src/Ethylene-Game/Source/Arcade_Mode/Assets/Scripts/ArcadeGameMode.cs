@@ -68,7 +68,7 @@ public class ArcadeGameMode : MonoBehaviour
             case GameController.GameStates.READY:
                 if (gamesPlayedUntilSeeAd != 0 && gamesPlayedUntilSeeAd % gamesRunForAd == 0)
                 {
-                    GameAdvertisement.Instance.ShowInterstitial(null);
+                    GameAdvertisement.Instance.ShowInterstitial(_result => { });
                     gamesPlayedUntilSeeAd = 0;
                 }
                 GameController.Instance.SetLayer(GameController.LayerModes.FIRST);
@@ -195,7 +195,7 @@ public class ArcadeGameMode : MonoBehaviour
 
         if (gamesPlayedUntilSeeAd != 0 && gamesPlayedUntilSeeAd % gamesRunForAd == 0)
         {
-            GameAdvertisement.Instance.ShowInterstitial(null);
+            GameAdvertisement.Instance.ShowInterstitial(_result => { });
             gamesPlayedUntilSeeAd = 0;
         }
     }
