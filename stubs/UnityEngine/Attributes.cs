@@ -28,16 +28,16 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeFieldAttribute : Attribute
+    public class SerializeField : Attribute
     {
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponentAttribute : Attribute
+    public class RequireComponent : Attribute
     {
         public readonly Type m_Type0;
 
-        public RequireComponentAttribute(Type requiredComponent)
+        public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
         }

@@ -892,7 +892,7 @@ namespace UnityEngine
                 for (Type t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
                 {
                     list.AddRange(t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                        .Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeFieldAttribute), false))));
+                        .Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))));
                 }
                 serializedFields[type] = fields = list.ToArray();
             }

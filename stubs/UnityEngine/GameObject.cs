@@ -57,7 +57,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponentAttribute r in type.GetCustomAttributes(typeof(RequireComponentAttribute), true))
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 if (r.m_Type0 != null && r.m_Type0 != type && GetComponent(r.m_Type0) == null)
                 {

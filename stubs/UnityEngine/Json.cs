@@ -61,7 +61,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeFieldAttribute), true))
+                    if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
                         && Serializable(f.FieldType))
                     {
                         yield return f;
@@ -195,7 +195,15 @@ namespace UnityEngine
             }
             else if (v == null)
             {
-                w.WriteNullValue();
+                if (ElementType(t) != null)
+                {
+                    w.WriteStartArray();
+                    w.WriteEndArray();
+                }
+                else
+                {
+                    w.WriteNullValue();
+                }
             }
             else if (t == typeof(string))
             {

@@ -131,8 +131,19 @@ public class ThingManager : MonoBehaviour
         EnemyScriptableObject enemy = enemies[Random.Range(0, enemies.Length)];
         AnchorsManager anchors = AnchorsManager.instance;
 
+        //At least one lane always stays free
+        int freeLanes = 0;
+        foreach (CreationPointController anchor in anchors.Anchors)
+        {
+            if (!anchor.IsOccupied())
+            {
+                freeLanes++;
+            }
+        }
+        int lanesNeeded = enemy.movementType.Equals(ThingController.MovementType.SIN) ? 3 : 1;
+
         List<int> candidates = new List<int>();
-        for (int i = 0; i < anchors.Anchors.Count; i++)
+        for (int i = 0; i < anchors.Anchors.Count && freeLanes > lanesNeeded; i++)
         {
             if (enemy.movementType.Equals(ThingController.MovementType.SIN))
             {
