@@ -1,0 +1,18 @@
+using Xunit;
+
+public class BootTests
+{
+    // Job 1: the boot scene loads the menu and the arcade, the menu shows the player's coins and diamonds.
+    [Fact]
+    public void BootShowsTheMenuWithCoinsAndDiamonds()
+    {
+        Play.Boot();
+
+        Assert.Equal("0", Play.Text("Coins"));
+        Assert.Equal("0", Play.Text("Diamonds"));
+        Assert.Equal("Play", Play.Text("PlayLabel"));
+        Assert.True(GameController.Instance.isGameStateAs(GameController.GameStates.READY));
+        Assert.NotNull(ArcadeGameMode.Instance);
+        Play.NoExceptions();
+    }
+}
