@@ -178,7 +178,7 @@ public static partial class Scenes
         continueController.OnFadeDone.AddListener(() => ui.NotContinueGameFromAd());
         Label("ContinueQuestion", c, "_CONTINUE_QUESTION");
         Button("WatchAd", c, continueController.SeeAd);
-        Button("NoThanks", c, () => ui.NotContinueGameFromAd(), "_NO");
+        Button("NoThanks", c, () => ui.NotContinueGameFromAd(), "_NO").onCustomClick.AddListener(continueController.ResetState);
 
         UITransitionModule howToPlay = Panel("HowToPlayPanel", root, false);
         Label("HowToPlayTitle", howToPlay.transform, "_HOW_TO_PLAY");

@@ -15,13 +15,24 @@ public static class Play
 {
     public static string Data { get; private set; }
 
+    static string made;
+
     public static void Boot(bool _debug = false, bool _android = false, string _data = null, bool _test = false, int _seed = 1)
     {
         Engine.Reset();
         Fyber.AdsAvailableForTesting = true;
         UnityPurchasing.PayForTesting(false, null);
         Engine.Platform = _android ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer;
-        Data = _data ?? Directory.CreateTempSubdirectory("switchme").FullName;
+        if (_data == null)
+        {
+            // A fresh data folder; the one the previous fresh boot made goes.
+            if (made != null && Directory.Exists(made))
+            {
+                Directory.Delete(made, true);
+            }
+            made = _data = Directory.CreateTempSubdirectory("switchme").FullName;
+        }
+        Data = _data;
         Engine.DataPath = Data;
         UnityEngine.Random.InitState(_seed);
         Scenes.Register(_debug, _test);
