@@ -69,7 +69,7 @@ public class RulesMenuTests
         Play.NoExceptions();
     }
 
-    // Rule: something can be bought when a blocked skin costs no more coins or diamonds than owned, a blocked palette no more coins.
+    // Rule: something can be bought (and the shop's badge shows) when a blocked skin costs no more coins or diamonds than owned, a blocked palette no more coins.
     [Theory]
     [InlineData(0, 0, false, false, false)]
     [InlineData(99, 4, false, false, false)]
@@ -93,6 +93,8 @@ public class RulesMenuTests
         SingletonMonobehaviour<GameEconomy>.Instance.SetDiamonds(_diamonds);
         Assert.Equal(_skin, skins.CanBuyAnySkin());
         Assert.Equal(_colour, palettes.CanBuyAnyColor());
+        NotificationsManager.Instance.SetNotification(NotificationsManager.NotificationType.REWARD, true);
+        Assert.Equal(_skin || _colour, NotificationsManager.Instance.rewardNotification.activeSelf);
         Play.NoExceptions();
     }
 }

@@ -22,7 +22,8 @@ public class NotificationsManager : MonoBehaviour {
         achievementNotification.SetActive(_value);
         break;
       case NotificationType.REWARD:
-        rewardNotification.SetActive(_value);
+        //The shop's badge only shows while something can be bought
+        rewardNotification.SetActive(_value && (SingletonMonobehaviour<SkinManager>.Instance.CanBuyAnySkin() || SingletonMonobehaviour<PaletteManager>.Instance.CanBuyAnyColor()));
         break;
     }
   }
