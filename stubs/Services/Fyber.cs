@@ -3,12 +3,10 @@ using System;
 
 namespace FyberPlugin
 {
-    public enum AdFormat { INTERSTITIAL, REWARDED_VIDEO, BANNER }
+    public enum AdFormat { INTERSTITIAL }
 
     public class AdResult
     {
-        public AdFormat AdFormat;
-        public string Message;
     }
 
     public class Fyber
@@ -46,21 +44,19 @@ namespace FyberPlugin
         internal static void Finished(AdResult r) { AdFinished?.Invoke(r); }
     }
 
+    // Only interstitials are asked for.
     public class Ad
     {
-        public AdFormat AdFormat { get; private set; }
-
-        internal Ad(AdFormat format)
+        internal Ad()
         {
-            AdFormat = format;
         }
 
         public void Start()
         {
-            Console.WriteLine("[Fyber] showing " + AdFormat + " ad");
+            Console.WriteLine("[Fyber] showing INTERSTITIAL ad");
             FyberCallback.Started(this);
-            Console.WriteLine("[Fyber] " + AdFormat + " ad closed");
-            FyberCallback.Finished(new AdResult { AdFormat = AdFormat, Message = "CLOSE_FINISHED" });
+            Console.WriteLine("[Fyber] INTERSTITIAL ad closed");
+            FyberCallback.Finished(new AdResult());
         }
     }
 
@@ -73,7 +69,7 @@ namespace FyberPlugin
             Console.WriteLine("[Fyber] interstitial asked: " + (Fyber.AdsAvailableForTesting ? "available" : "not available"));
             if (Fyber.AdsAvailableForTesting)
             {
-                FyberCallback.Available(new Ad(AdFormat.INTERSTITIAL));
+                FyberCallback.Available(new Ad());
             }
             else
             {

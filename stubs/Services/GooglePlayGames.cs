@@ -54,8 +54,9 @@ namespace GooglePlayGames
         /// <summary>For tests: every ReportProgress asked (achievement id, progress), in order.</summary>
         public static IReadOnlyList<KeyValuePair<string, double>> ReportedAchievements => reported;
 
+        static readonly PlayGamesPlatform instance = new PlayGamesPlatform();
+
         public static bool DebugLogEnabled { get; set; }
-        public static PlayGamesPlatform Instance { get; private set; }
 
         class LocalUser : ILocalUser
         {
@@ -70,19 +71,14 @@ namespace GooglePlayGames
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            Instance = new PlayGamesPlatform();
             Console.WriteLine("[GooglePlayGames] initialized");
         }
 
         public static PlayGamesPlatform Activate()
         {
-            if (Instance == null)
-            {
-                Instance = new PlayGamesPlatform();
-            }
-            UnityEngine.Social.Active = Instance;
+            UnityEngine.Social.Active = instance;
             Console.WriteLine("[GooglePlayGames] activated as the social platform");
-            return Instance;
+            return instance;
         }
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)

@@ -7,18 +7,17 @@ using UnityEngine.Purchasing.Extension;
 namespace UnityEngine.Purchasing.Extension
 {
     public interface IPurchasingModule { }
-    public interface IStoreConfiguration { }
 }
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum ProductType { Consumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { }
+    public enum PurchaseFailureReason { PaymentDeclined = 5 }
 
     public interface IExtensionProvider { }
-    public interface IGooglePlayConfiguration : IStoreConfiguration
+    public interface IGooglePlayConfiguration
     {
         void SetPublicKey(string key);
     }
@@ -44,7 +43,7 @@ namespace UnityEngine.Purchasing
 
     public class ConfigurationBuilder
     {
-        internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
+        internal readonly List<string> ids = new List<string>();
         readonly GooglePlayConfiguration google = new GooglePlayConfiguration();
 
         class GooglePlayConfiguration : IGooglePlayConfiguration
@@ -55,21 +54,15 @@ namespace UnityEngine.Purchasing
             }
         }
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
+        public static ConfigurationBuilder Instance(IPurchasingModule first) => new ConfigurationBuilder();
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            definitions.Add(new ProductDefinition(id, type));
+            ids.Add(id);
             return this;
         }
 
-        public T Configure<T>() where T : IStoreConfiguration => (T)(object)google;
-    }
-
-    public class ProductDefinition(string id, ProductType type)
-    {
-        public string id { get; } = id;
-        public ProductType type { get; } = type;
+        public T Configure<T>() => (T)(object)google;
     }
 
     public class ProductMetadata(string localizedPriceString)
@@ -79,13 +72,14 @@ namespace UnityEngine.Purchasing
 
     public class Product
     {
-        internal Product(ProductDefinition definition, ProductMetadata metadata)
+        internal readonly string id;
+
+        internal Product(string id, ProductMetadata metadata)
         {
-            this.definition = definition;
+            this.id = id;
             this.metadata = metadata;
         }
 
-        public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public string receipt { get; internal set; }
     }
@@ -94,7 +88,7 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<Product> list = new List<Product>();
 
-        public Product WithID(string id) => list.Find(p => p.definition.id == id);
+        public Product WithID(string id) => list.Find(p => p.id == id);
     }
 
     public class PurchaseEventArgs(Product purchasedProduct)
@@ -118,15 +112,13 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var products = new ProductCollection();
-            foreach (var d in builder.definitions)
+            foreach (string id in builder.ids)
             {
-                products.list.Add(new Product(d, new ProductMetadata(prices[Math.Min(products.list.Count, prices.Length - 1)])));
+                products.list.Add(new Product(id, new ProductMetadata(prices[products.list.Count])));
             }
             Console.WriteLine("[Store] initialized with " + products.list.Count + " products");
-            listener.OnInitialized(new Controller(listener, products), new Extensions());
+            listener.OnInitialized(new Controller(listener, products), null);
         }
-
-        class Extensions : IExtensionProvider { }
 
         class Controller(IStoreListener listener, ProductCollection products) : IStoreController
         {
@@ -136,12 +128,7 @@ namespace UnityEngine.Purchasing
             {
                 Product product = products.WithID(productId);
                 Console.WriteLine("[Store] purchase of " + productId + " asked");
-                if (product == null)
-                {
-                    Console.WriteLine("[Store] unknown product");
-                    listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
-                }
-                else if (!pays)
+                if (!pays)
                 {
                     Console.WriteLine("[Store] not paid: PaymentDeclined");
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
@@ -150,7 +137,6 @@ namespace UnityEngine.Purchasing
                 {
                     product.receipt = JsonSerializer.Serialize(new Dictionary<string, string>
                     {
-                        { "Store", "GooglePlay" },
                         { "AppId", paidAppId },
                         { "ProductId", productId },
                         { "TransactionID", Guid.NewGuid().ToString("N") },
@@ -203,31 +189,22 @@ namespace UnityEngine.Purchasing.Security
 
         public IPurchaseReceipt[] Validate(string unityIAPReceipt)
         {
-            Receipt r;
-            string app;
-            try
-            {
-                JsonElement root = JsonDocument.Parse(unityIAPReceipt).RootElement;
-                app = root.GetProperty("AppId").GetString();
-                r = new Receipt
-                {
-                    productID = root.GetProperty("ProductId").GetString(),
-                    transactionID = root.GetProperty("TransactionID").GetString(),
-                    purchaseDate = DateTime.Parse(root.GetProperty("PurchaseDate").GetString(), null, System.Globalization.DateTimeStyles.RoundtripKind)
-                };
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine("[Store] malformed receipt");
-                throw new IAPSecurityException("Malformed receipt: " + e.Message);
-            }
-            if (app != appId || string.IsNullOrEmpty(r.productID) || string.IsNullOrEmpty(r.transactionID))
+            JsonElement root = JsonDocument.Parse(unityIAPReceipt).RootElement;
+            if (root.GetProperty("AppId").GetString() != appId)
             {
                 Console.WriteLine("[Store] receipt is not for " + appId);
                 throw new IAPSecurityException("Receipt is not for " + appId);
             }
             Console.WriteLine("[Store] receipt valid for " + appId);
-            return new IPurchaseReceipt[] { r };
+            return new IPurchaseReceipt[]
+            {
+                new Receipt
+                {
+                    productID = root.GetProperty("ProductId").GetString(),
+                    transactionID = root.GetProperty("TransactionID").GetString(),
+                    purchaseDate = DateTime.Parse(root.GetProperty("PurchaseDate").GetString(), null, System.Globalization.DateTimeStyles.RoundtripKind)
+                }
+            };
         }
     }
 }

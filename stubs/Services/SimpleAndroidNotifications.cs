@@ -5,16 +5,12 @@ using UnityEngine;
 
 namespace Assets.SimpleAndroidNotifications
 {
-    public enum NotificationIcon { Bell, Clock, Event, Heart, Message, Star }
+    public enum NotificationIcon { Clock }
 
     public class ScheduledNotification
     {
-        public int id;
         public DateTime due;
         public string title;
-        public string message;
-        public Color smallIconColor;
-        public NotificationIcon icon;
     }
 
     public static class NotificationManager
@@ -25,12 +21,12 @@ namespace Assets.SimpleAndroidNotifications
         /// <summary>For tests: the notifications scheduled since the last CancelAll.</summary>
         public static IReadOnlyList<ScheduledNotification> Scheduled => scheduled;
 
-        public static int SendWithAppIcon(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon = NotificationIcon.Bell)
+        public static int SendWithAppIcon(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon)
         {
-            var n = new ScheduledNotification { id = ++lastId, due = DateTime.Now + delay, title = title, message = message, smallIconColor = smallIconColor, icon = smallIcon };
+            var n = new ScheduledNotification { due = DateTime.Now + delay, title = title };
             scheduled.Add(n);
-            Console.WriteLine("[Notifications] #" + n.id + " \"" + title + "\" (" + message + ", " + smallIcon + ") in " + delay + ", at " + n.due);
-            return n.id;
+            Console.WriteLine("[Notifications] #" + ++lastId + " \"" + title + "\" (" + message + ", " + smallIcon + ") in " + delay + ", at " + n.due);
+            return lastId;
         }
 
         public static void CancelAll()

@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         [field: SerializeField] public float orthographicSize { get; set; } = 5f;
-        [field: SerializeField] public bool orthographic { get; set; } = true;
         public float aspect => (float)Screen.width / Screen.height;
 
         // The first enabled camera tagged "MainCamera" on an active object of a loaded scene.
@@ -37,13 +36,9 @@ namespace UnityEngine
             ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
     }
 
-    public class Renderer : Component
+    public class SpriteRenderer : Component
     {
         [field: SerializeField] public bool enabled { get; set; } = true;
-    }
-
-    public class SpriteRenderer : Renderer
-    {
         [field: SerializeField] public Sprite sprite { get; set; }
         [field: SerializeField] public Color color { get; set; } = Color.white;
     }
@@ -52,49 +47,23 @@ namespace UnityEngine
     {
     }
 
+    // Nothing is drawn, and no system has bursts.
     public class ParticleSystem : Component
     {
-        [SerializeField] private Burst[] m_Bursts = new Burst[0];
-        public bool isPlaying { get; private set; }
-        internal int emitted;
-
-        public EmissionModule emission => new EmissionModule(this);
-        public void Play() => isPlaying = true;
-        public void Emit(int count) => emitted += count;
+        public EmissionModule emission => new EmissionModule();
+        public void Play() { }
+        public void Emit(int count) { }
 
         public struct EmissionModule
         {
-            private readonly ParticleSystem system;
-
-            internal EmissionModule(ParticleSystem system)
-            {
-                this.system = system;
-            }
-
-            public int burstCount => system.m_Bursts.Length;
-
-            public int GetBursts(Burst[] bursts)
-            {
-                int n = System.Math.Min(bursts.Length, system.m_Bursts.Length);
-                System.Array.Copy(system.m_Bursts, bursts, n);
-                return n;
-            }
-
-            public void SetBursts(Burst[] bursts) => system.m_Bursts = (Burst[])bursts.Clone();
+            public int burstCount => 0;
+            public int GetBursts(Burst[] bursts) => 0;
         }
 
         public struct Burst
         {
-            public float time;
             public short minCount;
             public short maxCount;
-
-            public Burst(float _time, short _minCount, short _maxCount)
-            {
-                time = _time;
-                minCount = _minCount;
-                maxCount = _maxCount;
-            }
         }
     }
 
@@ -134,7 +103,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        [field: SerializeField] public Vector2 offset { get; set; }
     }
 
     public class CircleCollider2D : Collider2D
@@ -147,11 +115,7 @@ namespace UnityEngine
     {
         [field: SerializeField] public Vector2 velocity { get; set; }
 
-        public Vector2 position
-        {
-            get => new Vector2(transform.position.x, transform.position.y);
-            set => transform.position = new Vector3(value.x, value.y, transform.position.z);
-        }
+        public Vector2 position => new Vector2(transform.position.x, transform.position.y);
     }
 
     // No curves: a trigger's clip is a list of event methods sent (SendMessage) on the next frame, then the state is "Idle" again.
@@ -162,7 +126,7 @@ namespace UnityEngine
         private string state = "Idle", pending;
         private int due;
 
-        public void AddClip(string trigger, params string[] events) => clips[trigger] = events;
+        public void AddClip(string trigger, string[] events) => clips[trigger] = events;
         public void SetTrigger(string name) => Trigger(name, true);
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetFloat(string name, float value) => floats[name] = value;
@@ -225,32 +189,16 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
+    // Nothing is heard: snapshots and parameters are not kept.
     public class AudioMixer : Object
     {
-        private readonly Dictionary<string, AudioMixerSnapshot> snapshots = new Dictionary<string, AudioMixerSnapshot>();
-        internal readonly Dictionary<string, float> values = new Dictionary<string, float>();
-        internal AudioMixerSnapshot current;
-
-        public AudioMixerSnapshot FindSnapshot(string name)
-        {
-            if (!snapshots.TryGetValue(name, out AudioMixerSnapshot s))
-            {
-                snapshots[name] = s = new AudioMixerSnapshot { name = name, audioMixer = this };
-            }
-            return s;
-        }
-
-        public bool SetFloat(string name, float value)
-        {
-            values[name] = value;
-            return true;
-        }
+        public AudioMixerSnapshot FindSnapshot(string name) => new AudioMixerSnapshot();
+        public bool SetFloat(string name, float value) => true;
     }
 
     public class AudioMixerSnapshot : Object
     {
-        public AudioMixer audioMixer { get; internal set; }
-        public void TransitionTo(float timeToReach) => audioMixer.current = this;
+        public void TransitionTo(float timeToReach) { }
     }
 
     public class AudioMixerGroup : Object

@@ -15,7 +15,6 @@ namespace UnityEngine
     public static class Engine
     {
         internal const int DontDestroyScene = -2;
-        private enum Phase { None, Load, Start, Update, Animation, Coroutines, Physics, Gui, EndOfFrame, Destroy }
 
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static string DataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "data");
@@ -26,21 +25,20 @@ namespace UnityEngine
         internal static readonly List<Component> comps = new List<Component>();     // live components, creation order
         internal static int frame;
         internal static readonly List<string> guiLabels = new List<string>();
-        internal static bool inGui, mouseHeld, mouseDown, mouseUp, escapeDown;
+        internal static bool inGui, mouseHeld, escapeDown;
         internal static Vector3 mousePosition;
 
         private static readonly Dictionary<int, KeyValuePair<string, Action>> scenes = new Dictionary<int, KeyValuePair<string, Action>>();
         private static readonly List<int> loaded = new List<int>();
         private static readonly List<KeyValuePair<int, LoadSceneMode>> loadQueue = new List<KeyValuePair<int, LoadSceneMode>>();
-        private static readonly List<Object> destroyQueue = new List<Object>();
+        private static readonly List<GameObject> destroyQueue = new List<GameObject>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static HashSet<(long, long)> overlaps = new HashSet<(long, long)>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
         private static List<Component> pendingAwake;
         private static int building = -1;
-        private static bool assetMode;
-        private static Phase phase;
+        private static bool assetMode, beforeEndOfFrame;     // beforeEndOfFrame: in a frame, before its WaitForEndOfFrame coroutines
         private static long nextId;
 
         internal static long NextId() => ++nextId;
@@ -85,8 +83,8 @@ namespace UnityEngine
             guiLabels.Clear();
             pendingAwake = null;
             building = -1;
-            phase = Phase.None;
-            mouseHeld = mouseDown = mouseUp = escapeDown = false;
+            beforeEndOfFrame = false;
+            mouseHeld = escapeDown = false;
             mousePosition = Vector3.zero;
             Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0f;
             Time.timeScale = 1f;
@@ -122,12 +120,12 @@ namespace UnityEngine
             EventTrigger trigger = g.GetComponent<EventTrigger>();
             if (trigger != null)
             {
-                var data = new PointerEventData { position = new Vector2(mousePosition.x, mousePosition.y) };
+                var data = new PointerEventData();
                 foreach (EventTriggerType type in new[] { EventTriggerType.PointerDown, EventTriggerType.PointerUp })
                 {
                     foreach (EventTrigger.Entry entry in trigger.triggers.ToArray())
                     {
-                        if (entry.eventID == type && entry.callback != null)
+                        if (entry.eventID == type)
                         {
                             invoked = true;
                             Guard(() => entry.callback.Invoke(data));
@@ -138,9 +136,9 @@ namespace UnityEngine
             return invoked;
         }
 
-        public static bool Slide(string name, float value, int index = 0)
+        public static bool Slide(string name, float value)
         {
-            Slider slider = Named(name, index)?.GetComponent<Slider>();
+            Slider slider = Named(name, 0)?.GetComponent<Slider>();
             if (slider == null)
             {
                 return false;
@@ -151,15 +149,11 @@ namespace UnityEngine
 
         public static void Touch(float x, float y)
         {
-            mouseDown = mouseHeld = true;
+            mouseHeld = true;
             mousePosition = new Vector3(x, y, 0f);
         }
 
-        public static void Release()
-        {
-            mouseUp = true;
-            mouseHeld = false;
-        }
+        public static void Release() => mouseHeld = false;
 
         public static void Back() => escapeDown = true;
         public static void PressGui(string label) => guiLabels.Add(label);
@@ -167,7 +161,7 @@ namespace UnityEngine
         public static List<KeyValuePair<string, string>> VisibleTexts()
         {
             var result = new List<KeyValuePair<string, string>>();
-            foreach (GameObject g in Hierarchy(true))
+            foreach (GameObject g in Hierarchy())
             {
                 foreach (Component c in g.components)
                 {
@@ -182,7 +176,7 @@ namespace UnityEngine
 
         private static GameObject Named(string name, int index)
         {
-            foreach (GameObject g in Hierarchy(true))
+            foreach (GameObject g in Hierarchy())
             {
                 if (g.name == name && index-- == 0)
                 {
@@ -194,15 +188,15 @@ namespace UnityEngine
 
         // ---------------- hierarchy ----------------
 
-        // Objects of loaded scenes in hierarchy order (scenes in load order, DontDestroyOnLoad last).
-        internal static List<GameObject> Hierarchy(bool activeOnly)
+        // Active objects of loaded scenes in hierarchy order (scenes in load order, DontDestroyOnLoad last).
+        internal static List<GameObject> Hierarchy()
         {
             var result = new List<GameObject>();
             IEnumerable<GameObject> ordered = roots.Where(r => !r.destroyed && !r.unloaded)
                 .OrderBy(r => r.scene == DontDestroyScene ? int.MaxValue : loaded.IndexOf(r.scene));
             foreach (GameObject r in ordered)
             {
-                Walk(r, activeOnly, result);
+                Walk(r, true, result);
             }
             return result;
         }
@@ -352,46 +346,19 @@ namespace UnityEngine
 
         // ---------------- destruction ----------------
 
-        internal static void Destroy(Object obj)
+        // The game destroys only GameObjects (null is ignored).
+        internal static void Destroy(GameObject g)
         {
-            if (!(obj is null) && !obj.IsDead && !(obj is Transform) && !destroyQueue.Contains(obj))
+            if (!(g is null) && !g.destroyed && !destroyQueue.Contains(g))
             {
-                destroyQueue.Add(obj);
+                destroyQueue.Add(g);
             }
         }
 
-        internal static void DontDestroyOnLoad(Object target)
+        private static void DestroyNow(GameObject g)
         {
-            GameObject g = (target as GameObject) ?? (target as Component)?.go;
-            if (g != null)
+            if (g.destroyed)
             {
-                g.Root.scene = DontDestroyScene;
-            }
-        }
-
-        private static void DestroyNow(Object obj)
-        {
-            if (obj.IsDead)
-            {
-                return;
-            }
-            if (obj is Component c)
-            {
-                if (c.go.activeInHierarchy)
-                {
-                    Deactivate(c, true);
-                }
-                if (c.awoken && c is MonoBehaviour)
-                {
-                    Call(c, "OnDestroy");
-                }
-                c.removed = true;
-                c.go.components.Remove(c);
-                return;
-            }
-            if (!(obj is GameObject g))
-            {
-                obj.destroyed = true;
                 return;
             }
             List<GameObject> subtree = Subtree(g);
@@ -501,7 +468,7 @@ namespace UnityEngine
             Time.deltaTime = step * Time.timeScale;
             Time.time += Time.deltaTime;
 
-            phase = Phase.Load;
+            beforeEndOfFrame = true;
             var requests = loadQueue.ToArray();
             loadQueue.Clear();
             foreach (KeyValuePair<int, LoadSceneMode> r in requests)
@@ -509,7 +476,6 @@ namespace UnityEngine
                 Load(r.Key, r.Value);
             }
 
-            phase = Phase.Start;
             for (bool again = true; again;)
             {
                 again = false;
@@ -531,10 +497,8 @@ namespace UnityEngine
                 }
             }
 
-            phase = Phase.Update;
             EachBehaviour("Update");
 
-            phase = Phase.Animation;
             foreach (Component c in comps.ToArray())
             {
                 if (c is Animator a && !a.IsDead && a.enabled && a.go.activeInHierarchy)
@@ -543,33 +507,28 @@ namespace UnityEngine
                 }
             }
 
-            phase = Phase.Coroutines;
             RunCoroutines(false);
 
-            phase = Phase.Physics;
             Physics();
 
-            phase = Phase.Gui;
             inGui = true;
             EachBehaviour("OnGUI");
             inGui = false;
             guiLabels.Clear();
 
-            phase = Phase.EndOfFrame;
+            beforeEndOfFrame = false;
             RunCoroutines(true);
 
-            phase = Phase.Destroy;
             while (destroyQueue.Count > 0)
             {
-                Object o = destroyQueue[0];
+                GameObject o = destroyQueue[0];
                 destroyQueue.RemoveAt(0);
                 DestroyNow(o);
             }
             comps.RemoveAll(c => c.IsDead);
             coroutines.RemoveAll(c => c.done);
 
-            mouseDown = mouseUp = escapeDown = false;
-            phase = Phase.None;
+            escapeDown = false;
         }
 
         private static void EachBehaviour(string method)
@@ -638,9 +597,6 @@ namespace UnityEngine
                             co.done = true;
                         }
                         break;
-                    case Coroutine other:
-                        ready = other.done;
-                        break;
                     default:
                         ready = true;
                         break;
@@ -685,8 +641,7 @@ namespace UnityEngine
                     continue;
                 }
                 co.wait = y;
-                bool inFrame = phase != Phase.None && phase < Phase.EndOfFrame;
-                co.resumeFrame = y is WaitForEndOfFrame && inFrame ? frame : frame + 1;
+                co.resumeFrame = y is WaitForEndOfFrame && beforeEndOfFrame ? frame : frame + 1;
                 if (y is WaitForSeconds w)
                 {
                     co.resumeTime = Time.time + w.seconds;
@@ -714,7 +669,7 @@ namespace UnityEngine
                     colliders.Add(col);
                 }
             }
-            var centres = colliders.Select(c => c.transform.position + new Vector3(c.offset.x, c.offset.y, 0f)).ToArray();
+            var centres = colliders.Select(c => c.transform.position).ToArray();
             var now = new HashSet<(long, long)>();
             var enters = new List<(CircleCollider2D, CircleCollider2D)>();
             for (int i = 0; i < colliders.Count; i++)
@@ -753,10 +708,6 @@ namespace UnityEngine
                     if (mi != null)
                     {
                         Invoke(m, mi, other);
-                    }
-                    else
-                    {
-                        Call(m, "OnTriggerEnter2D");
                     }
                 }
             }
@@ -816,19 +767,9 @@ namespace UnityEngine
 
         internal static T Clone<T>(T original) where T : Object
         {
-            if (original == null)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
+            // The game clones only GameObjects and components (prefabs).
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            GameObject source = (original as GameObject) ?? (original as Component)?.go;
-            if (source == null)
-            {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, map);
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
+            GameObject source = (original as GameObject) ?? (original as Component).go;
             var pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root = CloneTree(source, null, map, pairs);
             foreach (KeyValuePair<Component, Component> p in pairs)

@@ -20,7 +20,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
 
         public void Invoke()
         {
@@ -35,7 +34,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
 
         public void Invoke(T0 arg0)
         {
@@ -51,11 +49,8 @@ namespace UnityEngine.EventSystems
 {
     public enum EventTriggerType
     {
-        PointerEnter = 0,
-        PointerExit = 1,
         PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4
+        PointerUp = 3
     }
 
     public class BaseEventData
@@ -64,7 +59,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position { get; set; }
     }
 
     // Engine.Click invokes the PointerDown, then the PointerUp entries.
@@ -78,16 +72,12 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        [SerializeField] private List<Entry> m_Delegates;
+        [SerializeField] private List<Entry> m_Delegates = new List<Entry>();
 
-        public List<Entry> triggers
-        {
-            get => m_Delegates ?? (m_Delegates = new List<Entry>());
-            set => m_Delegates = value;
-        }
+        public List<Entry> triggers => m_Delegates;
     }
 }

@@ -30,14 +30,8 @@ namespace UnityEngine
             }
         }
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
         public static string ToJson(object obj, bool prettyPrint)
         {
-            if (obj == null)
-            {
-                return "";
-            }
             var stream = new MemoryStream();
             using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
             {
@@ -101,7 +95,7 @@ namespace UnityEngine
             }
             if (t == typeof(string))
             {
-                return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
+                return e.GetString();
             }
             if (t.IsEnum)
             {
@@ -109,28 +103,21 @@ namespace UnityEngine
                     ? Enum.Parse(t, e.GetString(), true)
                     : Enum.ToObject(t, e.GetInt64());
             }
-            if (t == typeof(bool))
-            {
-                return e.ValueKind == JsonValueKind.True || (e.ValueKind == JsonValueKind.Number && e.GetDouble() != 0);
-            }
             if (t.IsPrimitive)
             {
                 return Convert.ChangeType(e.GetDouble(), t, System.Globalization.CultureInfo.InvariantCulture);
             }
             if (typeof(Object).IsAssignableFrom(t))
             {
-                return e.ValueKind == JsonValueKind.String ? Resources.Resolve(t, e.GetString()) : null;
+                return Resources.Resolve(t, e.GetString());
             }
             Type el = ElementType(t);
             if (el != null)
             {
                 var items = new List<object>();
-                if (e.ValueKind == JsonValueKind.Array)
+                foreach (JsonElement item in e.EnumerateArray())
                 {
-                    foreach (JsonElement item in e.EnumerateArray())
-                    {
-                        items.Add(Read(el, item));
-                    }
+                    items.Add(Read(el, item));
                 }
                 if (t.IsArray)
                 {
@@ -154,10 +141,6 @@ namespace UnityEngine
 
         private static object Fill(object obj, JsonElement e)
         {
-            if (e.ValueKind != JsonValueKind.Object)
-            {
-                return obj;
-            }
             foreach (FieldInfo f in Fields(obj.GetType()))
             {
                 if (e.TryGetProperty(f.Name, out JsonElement v))
@@ -179,21 +162,10 @@ namespace UnityEngine
             w.WriteEndObject();
         }
 
+        // The save data has no Object, bool or double fields.
         private static void WriteValue(Utf8JsonWriter w, Type t, object v)
         {
-            if (typeof(Object).IsAssignableFrom(t))
-            {
-                string path = Resources.PathOf(v as Object);
-                if (path == null)
-                {
-                    w.WriteNullValue();
-                }
-                else
-                {
-                    w.WriteStringValue(path);
-                }
-            }
-            else if (v == null)
+            if (v == null)
             {
                 if (ElementType(t) != null)
                 {
@@ -209,10 +181,6 @@ namespace UnityEngine
             {
                 w.WriteStringValue((string)v);
             }
-            else if (t == typeof(bool))
-            {
-                w.WriteBooleanValue((bool)v);
-            }
             else if (t.IsEnum)
             {
                 w.WriteNumberValue(Convert.ToInt64(v));
@@ -220,10 +188,6 @@ namespace UnityEngine
             else if (t == typeof(float))
             {
                 w.WriteNumberValue((float)v);
-            }
-            else if (t == typeof(double))
-            {
-                w.WriteNumberValue((double)v);
             }
             else if (t.IsPrimitive)
             {

@@ -14,14 +14,9 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Android = 11
     }
 
     public static class Application
@@ -30,7 +25,6 @@ namespace UnityEngine
         public static string bundleIdentifier => "com.ObtaNix.SwitchMe";
         public static RuntimePlatform platform => Engine.Platform;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static int targetFrameRate { get; set; } = -1;
 
@@ -62,7 +56,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 
         // Every exception caught by the engine (callbacks, coroutines, listeners) ends here and is counted.
@@ -74,7 +67,7 @@ namespace UnityEngine
     }
 
     // Reads a local file at once (file:// URLs or plain paths).
-    public class WWW : IDisposable
+    public class WWW
     {
         public WWW(string url)
         {
@@ -84,22 +77,18 @@ namespace UnityEngine
 
         public string text { get; }
         public bool isDone => true;
-        public void Dispose() { }
     }
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
-    // Fed by Engine.Touch / Release / Back; one-frame flags last for the next frame.
+    // Fed by Engine.Touch / Release / Back; the back key lasts for the next frame.
     public static class Input
     {
         public static Vector3 mousePosition => Engine.mousePosition;
         public static bool GetMouseButton(int button) => button == 0 && Engine.mouseHeld;
-        public static bool GetMouseButtonDown(int button) => button == 0 && Engine.mouseDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && Engine.mouseUp;
         public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && Engine.escapeDown;
     }
 
@@ -147,7 +136,7 @@ namespace UnityEngine.SceneManagement
     {
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(sceneBuildIndex, mode);
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             int index = Engine.SceneIndex(sceneName);
             if (index >= 0)

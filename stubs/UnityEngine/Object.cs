@@ -34,8 +34,8 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original);
-        public static void Destroy(Object obj) => Engine.Destroy(obj);
-        public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
+        public static void Destroy(Object obj) => Engine.Destroy((GameObject)obj);
+        public static void DontDestroyOnLoad(Object target) => ((GameObject)target).Root.scene = Engine.DontDestroyScene;
 
         public static T FindObjectOfType<T>() where T : Object
         {
@@ -46,7 +46,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var result = new List<T>();
-            foreach (GameObject g in Engine.Hierarchy(true))
+            foreach (GameObject g in Engine.Hierarchy())
             {
                 if (g is T t)
                 {
@@ -73,22 +73,14 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
 
-        public string tag
-        {
-            get => go.tag;
-            set => go.tag = value;
-        }
-
         internal override string GetName() => go.name;
         internal override void SetName(string value) => go.name = value;
         internal override bool IsDead => removed || go == null || go.destroyed;
 
         public bool CompareTag(string tag) => go.CompareTag(tag);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
     }
 
     public class Behaviour : Component
@@ -127,11 +119,7 @@ namespace UnityEngine
     {
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -141,7 +129,7 @@ namespace UnityEngine
         internal float resumeTime;  // WaitForSeconds: scaled time to reach
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -151,7 +139,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
@@ -165,8 +153,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
-        public bool isDone => true;
     }
 }

@@ -55,34 +55,6 @@ namespace UnityEngine
             return Load(type, path);
         }
 
-        // The Resources path of a prefab or loaded asset (for JsonUtility.ToJson), or null.
-        internal static string PathOf(Object obj)
-        {
-            if (obj == null)
-            {
-                return null;
-            }
-            if (obj is Component c)
-            {
-                obj = c.gameObject;
-            }
-            foreach (KeyValuePair<string, GameObject> p in Prefabs)
-            {
-                if (ReferenceEquals(p.Value, obj))
-                {
-                    return p.Key;
-                }
-            }
-            foreach (KeyValuePair<string, Object> p in assets)
-            {
-                if (ReferenceEquals(p.Value, obj))
-                {
-                    return p.Key;
-                }
-            }
-            return null;
-        }
-
         private static Object Load(Type type, string key)
         {
             if (assets.TryGetValue(key, out Object cached))

@@ -1,11 +1,10 @@
 // Stand-in for Unity's UnityEngine.Transform and RectTransform: 2D placement, z rotation only (engine not available here).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -100,13 +99,6 @@ namespace UnityEngine
             {
                 return;
             }
-            for (Transform t = parent; t != null; t = t.parentT)
-            {
-                if (t == this)
-                {
-                    return;
-                }
-            }
             Vector3 worldPosition = position, worldScale = LossyScale;
             float worldAngle = WorldAngle;
             GameObject oldRoot = go.Root;
@@ -161,8 +153,6 @@ namespace UnityEngine
                 Engine.roots.Add(go);
             }
         }
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
     public class RectTransform : Transform

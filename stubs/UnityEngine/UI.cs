@@ -10,13 +10,13 @@ namespace UnityEngine.UI
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
 
-        public virtual Color color
+        public Color color
         {
             get => m_Color;
             set => m_Color = value;
         }
 
-        public virtual bool raycastTarget
+        public bool raycastTarget
         {
             get => m_RaycastTarget;
             set => m_RaycastTarget = value;
@@ -27,7 +27,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private string m_Text = "";
 
-        public virtual string text
+        public string text
         {
             get => m_Text;
             set => m_Text = value ?? "";
@@ -52,11 +52,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : MonoBehaviour
-    {
-    }
-
-    public class Button : Selectable
+    public class Button : MonoBehaviour
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -65,44 +61,26 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick
-        {
-            get => m_OnClick;
-            set => m_OnClick = value;
-        }
+        public ButtonClickedEvent onClick => m_OnClick;
     }
 
-    public class Slider : Selectable
+    public class Slider : MonoBehaviour
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float>
         {
         }
 
-        [SerializeField] private float m_MinValue;
-        [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue
-        {
-            get => m_MinValue;
-            set => m_MinValue = value;
-        }
-
-        public float maxValue
-        {
-            get => m_MaxValue;
-            set => m_MaxValue = value;
-        }
-
-        // Clamped to [minValue, maxValue]; onValueChanged fires only on a change.
+        // Clamped to [0, 1]; onValueChanged fires only on a change.
         public float value
         {
             get => m_Value;
             set
             {
-                float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                float v = Mathf.Clamp01(value);
                 if (v != m_Value)
                 {
                     m_Value = v;
@@ -111,11 +89,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public SliderEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
+        public SliderEvent onValueChanged => m_OnValueChanged;
     }
 
     [RequireComponent(typeof(RectTransform))]
