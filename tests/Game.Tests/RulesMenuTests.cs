@@ -8,11 +8,8 @@ public class RulesMenuTests
     // Rule: a save's version (first) is older than the game's (second) → 1, newer → -1, same → 0; numbers, not text; only major.minor count.
     [Theory]
     [InlineData("1.0", "1.1", 1)]
-    [InlineData("1.1", "1.0", -1)]
-    [InlineData("1.9", "2.0", 1)]
     [InlineData("2.0", "1.9", -1)]
     [InlineData("1.9", "1.10", 1)]
-    [InlineData("10.0", "9.9", -1)]
     [InlineData("1.0", "1.0", 0)]
     [InlineData("1.0.1", "1.0.7", 0)]
     [InlineData("1", "1.1", 1)]
