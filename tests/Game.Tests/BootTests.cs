@@ -1,3 +1,5 @@
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class BootTests
@@ -13,6 +15,12 @@ public class BootTests
         Assert.Equal("Play", Play.Text("PlayLabel"));
         Assert.True(GameController.Instance.isGameStateAs(GameController.GameStates.READY));
         Assert.NotNull(ArcadeGameMode.Instance);
+
+        //The menu's fade-in reaches clear and is reported done
+        FadeScreenController fade = GameObject.Find("FadeScreen").GetComponent<FadeScreenController>();
+        Play.Seconds(0.5f);
+        Assert.True(fade.IsFadeDone());
+        Assert.Equal(Color.clear, fade.GetComponent<Image>().color);
         Play.NoExceptions();
     }
 }

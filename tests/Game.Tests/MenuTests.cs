@@ -164,6 +164,18 @@ public class MenuTests
         Play.Seconds(1);
         Assert.True(GameController.Instance.isGameStateAs(GameController.GameStates.READY));
 
+        //The shop opened on "coming soon" comes back to it
+        Play.Click("PreviousMode");
+        Play.Frames(3);
+        Play.Click("Shop");
+        Play.Click("NextMode");
+        Play.Until(() => Play.Shows("ShopCanvas") && !Play.Shows("MenuCanvas"), 3, "the shop scene");
+        Play.Click("Back");
+        Play.Until(() => Play.Shows("MenuCanvas"), 3, "the menu");
+        Play.Frames(2);
+        Assert.Equal("Coming soon", Play.Text("ComingSoonLabel"));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ArcadeGameMode>());
+
         Play.Click("PreviousMode");
         Play.Frames(3);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArcadeGameMode>());

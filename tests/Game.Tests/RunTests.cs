@@ -144,9 +144,17 @@ public class RunTests
         var stay = modes.Where(p => p.Key.gameObject.activeInHierarchy).ToList();
         Assert.NotEmpty(stay);
         Assert.All(stay, p => Assert.NotEqual(p.Value, p.Key.mode));
+        var heights = stay.ToDictionary(p => p.Key, p => p.Key.transform.position.y);
         Play.Seconds(2);
         Assert.False(Near(first, second));
         Assert.True(Near(second, stripes[0].color) && Near(first, stripes[1].color));
+
+        //Flipped back, as the next switcher does: the things that saw both flips (not pooled and sent again) are as they were
+        ArcadeGameMode.Instance.ChangeLayer();
+        Play.Frames(2);
+        stay = stay.Where(p => p.Key.gameObject.activeInHierarchy && p.Key.transform.position.y < heights[p.Key]).ToList();
+        Assert.NotEmpty(stay);
+        Assert.All(stay, p => Assert.Equal(p.Value, p.Key.mode));
         Play.NoExceptions();
     }
 

@@ -66,6 +66,13 @@ public class SaveTests
         Play.Frames(5);
         Assert.Null(Play.Text("Message"));
         Play.NoExceptions();
+
+        //A corrupt save: the game starts afresh and can save again
+        File.WriteAllText(file, "not a save");
+        Play.Boot(_data: Play.Data);
+        Assert.Equal("0", Play.Text("Coins"));
+        ExitWithSave();
+        Play.NoExceptions();
     }
 
     // Job 19: with a save present, the test flag dumps it as JSON to new.txt.

@@ -87,12 +87,14 @@ public class ShopTests
         Economy.AddCoins(300);
         Play.Frames(1);
         Play.Click("Buy");
+        Play.Click("SkinsTab");
         Play.Seconds(1.2f);
         Assert.Equal(50, Economy.Coins);
         Assert.Equal(PaletteScriptableObject.PaletteStatus.BOUGHT, palettes.Palettes[2].Status);
         Assert.Equal(2, palettes.CurrentIndexPalette);
 
         Play.Click("ColorButton", 0);
+        Play.Click("SkinsTab");
         Play.Seconds(0.5f);
         Assert.Equal(0, palettes.CurrentIndexPalette);
 

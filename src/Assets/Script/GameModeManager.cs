@@ -39,7 +39,10 @@ public class GameModeManager : MonoBehaviour
 	public void GoToShop()
 	{
 		SceneManager.UnloadSceneAsync(MAIN_MENU_SCENE_INDEX);
-        SceneManager.UnloadSceneAsync(this.gameModeSceneNames[this.CurrentGameModeSelected]);
+        if (this.CurrentGameModeSelected < this.gameModeSceneNames.Length)
+        {
+            SceneManager.UnloadSceneAsync(this.gameModeSceneNames[this.CurrentGameModeSelected]);
+        }
 		SceneManager.LoadScene(SHOP_SCENE_INDEX, LoadSceneMode.Additive);
 	}
 
@@ -47,7 +50,10 @@ public class GameModeManager : MonoBehaviour
 	{
 		SceneManager.UnloadSceneAsync(SHOP_SCENE_INDEX);
 		SceneManager.LoadScene(MAIN_MENU_SCENE_INDEX, LoadSceneMode.Additive);
-        SceneManager.LoadScene(this.gameModeSceneNames[this.CurrentGameModeSelected], LoadSceneMode.Additive);
+        if (this.CurrentGameModeSelected < this.gameModeSceneNames.Length)
+        {
+            SceneManager.LoadScene(this.gameModeSceneNames[this.CurrentGameModeSelected], LoadSceneMode.Additive);
+        }
 	}
 
 	public void NextGameMode()

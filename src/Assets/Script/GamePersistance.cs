@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 
@@ -189,19 +190,35 @@ public class GamePersistance : SingletonMonobehaviour<GamePersistance>
         {
             BinaryFormatter bFormatter = new BinaryFormatter();
 			FileStream file = File.Open(thirdPartyPath, FileMode.Open);
-            Data data = (Data)bFormatter.Deserialize(file);
-			file.Close();
-            data.LoadData();
-			CheckForNewVersion(data.gameVersion);
+			try
+			{
+				Data data = (Data)bFormatter.Deserialize(file);
+				file.Close();
+				data.LoadData();
+				CheckForNewVersion(data.gameVersion);
+			}
+			catch (SerializationException)
+			{
+				//An unreadable save: the game starts as a new one
+				file.Close();
+			}
         }
 		else if (File.Exists(androidPath))
 		{
             BinaryFormatter bFormatter = new BinaryFormatter();
 			FileStream file = File.Open(androidPath, FileMode.Open);
-            Data data = (Data)bFormatter.Deserialize(file);
-			file.Close();
-            data.LoadData();
-			CheckForNewVersion(data.gameVersion);
+			try
+			{
+				Data data = (Data)bFormatter.Deserialize(file);
+				file.Close();
+				data.LoadData();
+				CheckForNewVersion(data.gameVersion);
+			}
+			catch (SerializationException)
+			{
+				//An unreadable save: the game starts as a new one
+				file.Close();
+			}
 		}
         ready = true;
 	}

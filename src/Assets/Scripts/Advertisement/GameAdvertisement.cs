@@ -105,6 +105,7 @@ public class GameAdvertisement : SingletonMonobehaviour<GameAdvertisement>
         }
         else if(this.requestAd.Equals(RequestAdStatus.NOT_AVAILABLE))
         {
+            this.requestAd = RequestAdStatus.NONE;
             _action(false);
         }
     }

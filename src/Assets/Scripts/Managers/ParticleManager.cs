@@ -21,7 +21,7 @@ public class ParticleManager : MonoBehaviour {
   }
 
   public void PlayChild(GameObject _particleObject, Transform _parentTransform) {
-    if (particlePool.ContainsKey(_particleObject) && particlePool[_particleObject].transform.parent.Equals(_parentTransform)) {
+    if (particlePool.ContainsKey(_particleObject) && particlePool[_particleObject].transform.parent == _parentTransform) {
       DoPlay(particlePool[_particleObject], _parentTransform.position, Quaternion.identity);
     }
     else {
@@ -30,7 +30,7 @@ public class ParticleManager : MonoBehaviour {
       particleInstance.transform.localPosition = Vector3.zero;
 
       ParticleSystem particleSystem = particleInstance.GetComponent<ParticleSystem>();
-      particlePool.Add(_particleObject, particleSystem);
+      particlePool[_particleObject] = particleSystem;
 
       DoPlay(particleSystem, _parentTransform.position, Quaternion.identity);
     }
@@ -79,7 +79,7 @@ public class ParticleManager : MonoBehaviour {
       ParticleSystem.Burst[] bursts = new ParticleSystem.Burst[child.emission.burstCount];
       child.emission.GetBursts(bursts);
       if (bursts.Length > 0) {
-        child.Emit(Random.Range((int)bursts[0].maxCount, (int)bursts[0].minCount));
+        child.Emit(Random.Range((int)bursts[0].minCount, (int)bursts[0].maxCount));
       }
 
     }

@@ -10,6 +10,8 @@ public class FadeScreenController : MonoBehaviour
 
     private Image myImage;
     private FadeStatus fadeStatus;
+    private Color fadeFromColor;
+    private float fadeTimer;
 
     public enum FadeStatus {NONE, FADE_IN, FADE_OUT, FADE_DONE};
 
@@ -26,10 +28,20 @@ public class FadeScreenController : MonoBehaviour
         switch (this.fadeStatus)
         {
             case FadeStatus.FADE_IN:
-                this.myImage.color = Color.Lerp(this.myImage.color, Color.clear, 1f / this.fadeInTime * Time.deltaTime);
+                this.fadeTimer += Time.deltaTime;
+                this.myImage.color = Color.Lerp(this.fadeFromColor, Color.clear, this.fadeTimer / this.fadeInTime);
+                if (this.fadeTimer >= this.fadeInTime)
+                {
+                    this.fadeStatus = FadeStatus.FADE_DONE;
+                }
                 break;
             case FadeStatus.FADE_OUT:
-                this.myImage.color = Color.Lerp(this.myImage.color, this.colorToFade, 1f / this.fadeOutTime * Time.deltaTime);
+                this.fadeTimer += Time.deltaTime;
+                this.myImage.color = Color.Lerp(this.fadeFromColor, this.colorToFade, this.fadeTimer / this.fadeOutTime);
+                if (this.fadeTimer >= this.fadeOutTime)
+                {
+                    this.fadeStatus = FadeStatus.FADE_DONE;
+                }
                 break;
         }
     }
@@ -40,6 +52,8 @@ public class FadeScreenController : MonoBehaviour
     public void StartFadeIn()
     {
         this.myImage.raycastTarget = false;
+        this.fadeFromColor = this.myImage.color;
+        this.fadeTimer = 0f;
         this.fadeStatus = FadeStatus.FADE_IN;
     }
 
@@ -49,6 +63,8 @@ public class FadeScreenController : MonoBehaviour
     public void StartFadeOut()
     {
         this.myImage.raycastTarget = true;
+        this.fadeFromColor = this.myImage.color;
+        this.fadeTimer = 0f;
         this.fadeStatus = FadeStatus.FADE_OUT;
     }
 

@@ -184,6 +184,7 @@ public class ThingController : MonoBehaviour
             {
                 UpdateMode(Mode.VULNERABLE);
             }
+            associatedLayer = SingletonMonobehaviour<GameController>.Instance.Layer;
         }
     }
 

@@ -60,7 +60,7 @@ public class UIManager : MonoBehaviour
 		MusicSlider.value = PlayerPrefs.GetFloat("Music_Vol",1f);
 		FXSlider.value = PlayerPrefs.GetFloat("FX_Vol",1f);
 
-		showingCommingSoonGameMode = false;
+		showingCommingSoonGameMode = GameModeManager.Instance.hasIndexReachedTopLimit();
 
 		fadeScreen.StartFadeIn ();
 		personalMessage.Hide();

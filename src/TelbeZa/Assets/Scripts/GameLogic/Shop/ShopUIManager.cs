@@ -253,7 +253,7 @@ public class ShopUIManager : MonoBehaviour
 
     public void ShowSkinsTab()
     {
-        if (!tabType.Equals(TabTypes.SKINS))
+        if (!tabType.Equals(TabTypes.SKINS) && shopAction.Equals(ShopActions.NONE))
         {
             SoundManager.Instance.Play2DSound(changeTabFX);
             tabType = TabTypes.SKINS;
@@ -263,7 +263,7 @@ public class ShopUIManager : MonoBehaviour
 
     public void ShowColorsTab()
     {
-        if (!tabType.Equals(TabTypes.COLORS))
+        if (!tabType.Equals(TabTypes.COLORS) && shopAction.Equals(ShopActions.NONE))
         {
             SoundManager.Instance.Play2DSound(changeTabFX);
             tabType = TabTypes.COLORS;
@@ -273,7 +273,7 @@ public class ShopUIManager : MonoBehaviour
 
     public void ShowTreasuresTab()
     {
-        if (!tabType.Equals(TabTypes.TREASURES))
+        if (!tabType.Equals(TabTypes.TREASURES) && shopAction.Equals(ShopActions.NONE))
         {
             SoundManager.Instance.Play2DSound(changeTabFX);
             tabType = TabTypes.TREASURES;

@@ -72,7 +72,10 @@ public class AchievementScriptableObject : ScriptableObject {
 
 	public void ResetProgress()
 	{
-		SetMaxProgress(0f);
+		if(Status.Equals(AchievementStatus.LOCKED))
+		{
+			maxProgress = 0f;
+		}
 	}
 
 	public bool HasReachedGoal()
