@@ -77,6 +77,11 @@ namespace UnityEngine
 
         public string text { get; }
         public bool isDone => true;
+
+        // The file was read whole at once: nothing is held.
+        public void Dispose()
+        {
+        }
     }
 
     public enum KeyCode

@@ -227,6 +227,11 @@ public class AnchorsManager : MonoBehaviour {
 		//Wait before movement is done
 		yield return new WaitForSeconds(minimmumTurtleStayTime);
 
+		//A stop (or a new start) meanwhile cancels the booked move
+		if(!state.Equals(States.GO_BOOKED_MOVE)) {
+			yield break;
+		}
+
 		TurtleIndexAnchor = nextTurtleIndexAnchor;
 
 		//Go to a resume or next move depending on the game state

@@ -83,6 +83,7 @@ public class LocalizationManager : SingletonMonobehaviour<LocalizationManager>{
 			//Waits for the WWW variable to be loaded
 			while(!localFile.isDone);
 			loaded = localFile.text;			
+			localFile.Dispose();
 		}else if(File.Exists(filePath)){
 			loaded = File.ReadAllText(filePath);			
 		}		

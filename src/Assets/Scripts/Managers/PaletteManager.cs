@@ -106,8 +106,7 @@ public class PaletteManager : SingletonMonobehaviour<PaletteManager> {
       foreach (PaletteScriptableObject scriptable in Packs[i].palettePack.value) {
         if (scriptable != null) {
           if (scriptable.Status.Equals(PaletteScriptableObject.PaletteStatus.BOUGHT) && scriptable.baseColor.first.Equals(currentPair.first)) {
-            indexPackFinded = i;
-            break;
+            return i;
           }
         }
       }

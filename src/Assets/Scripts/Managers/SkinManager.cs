@@ -64,8 +64,7 @@ public class SkinManager : SingletonMonobehaviour<SkinManager> {
     for (int i = 0; i < Packs.Length; i++) {
       foreach (SkinTypes type in Packs[i].skinPack.value) {
         if (type.Equals(CurrentSkin)) {
-          indexPacgFinded = i;
-          break;
+          return i;
         }
       }
     }

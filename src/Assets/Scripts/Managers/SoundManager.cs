@@ -82,6 +82,7 @@ public class SoundManager : MonoBehaviour {
         if (snapshotState.Equals(SnapshotStates.MENU)) {
           startGameSnapshot.TransitionTo(startGameTransitionTime);
 
+          menuMusic.Stop();
           firstLayerMusic.Play();
           secondLayermusic.Play();
 

@@ -12,7 +12,7 @@ public class Test : MonoBehaviour
     {
         string filePath = Application.persistentDataPath + DATA_SAVEFILE_NAME;
         BinaryFormatter binaryFormatter = new BinaryFormatter();
-        FileStream fileStream = File.Open(filePath, FileMode.Open);
+        using FileStream fileStream = File.Open(filePath, FileMode.Open);
         GamePersistance.Data data = (GamePersistance.Data)binaryFormatter.Deserialize(fileStream);
 
         File.WriteAllText(Application.persistentDataPath + "/new.txt", JsonUtility.ToJson(data, true));

@@ -87,7 +87,7 @@ public class FaceAnimationModule : MonoBehaviour
     {
         yield return new WaitForSeconds(Random.Range(blinkInterval.x, blinkInterval.y));
         myBlinkModule.Blink();
-        yield return BlinkIntervalCoroutine();
+        StartCoroutine(BlinkIntervalCoroutine());
     }
 
     private IEnumerator ChangeLookCoroutine()
@@ -95,6 +95,6 @@ public class FaceAnimationModule : MonoBehaviour
         yield return new WaitForSeconds(Random.Range(changeLookInterval.x, changeLookInterval.y));
         targetVerticalDirection = Random.Range(-1, 2);
         targetHorizontalDirection = Random.Range(-1, 2);
-        yield return ChangeLookCoroutine();
+        StartCoroutine(ChangeLookCoroutine());
     }
 }

@@ -160,7 +160,7 @@ public class BubbleController : Item
 
         if (state.Equals(BubbleStates.FREE))
         {
-            if (myRigidBody.position.x < widthLimit || myRigidBody.position.x > -widthLimit)
+            if (myRigidBody.position.x < widthLimit && myRigidBody.position.x > -widthLimit)
             {
                 jumpDirection = new Vector2(Random.Range(-1f, 1f) * jumpSpeed, jumpSpeed);
                 SoundManager.Instance.Play2DSound(bubbleJumpFX);
@@ -175,7 +175,7 @@ public class BubbleController : Item
     {
         yield return new WaitForSeconds(Random.Range(changeXDirectionIntervals.x, changeXDirectionIntervals.y));
 
-        if (myRigidBody.position.x < widthLimit || myRigidBody.position.x > -widthLimit)
+        if (myRigidBody.position.x < widthLimit && myRigidBody.position.x > -widthLimit)
         {
             baseDirection.x = Random.Range(-1f, 1f);
         }

@@ -26,6 +26,7 @@ public class SwitcherController : Item
     public override void MyStart()
     {
         positionsPassed = 0;
+        sizeToCreatePositionsToPass = new Vector2(GameInput.instance.GetWidthLimit() * sizePercentageOffset, GameInput.instance.GetHeightLimit() * sizePercentageOffset);
         NextPosition();
 
         StartCoroutine(ChangeColorCoroutine());
@@ -39,8 +40,6 @@ public class SwitcherController : Item
         possibleColors[5] = Color.gray;
         possibleColors[6] = Color.cyan;
         currenColor = 0;
-
-        sizeToCreatePositionsToPass = new Vector2(GameInput.instance.GetWidthLimit() * sizePercentageOffset, GameInput.instance.GetHeightLimit() * sizePercentageOffset);
     }
 
     public override void MyMovement()
