@@ -4,7 +4,7 @@ using Xunit;
 
 public class BootTests
 {
-    // Job 1: the boot scene loads the menu and the arcade, the menu shows the player's coins and diamonds.
+    // The boot scene loads the menu and the arcade, the menu shows the player's coins and diamonds.
     [Fact]
     public void BootShowsTheMenuWithCoinsAndDiamonds()
     {

@@ -11,7 +11,7 @@ public class MenuTests
 {
     static GameEconomy Economy => SingletonMonobehaviour<GameEconomy>.Instance;
 
-    // Job 9: an ad pays the free diamonds, thanks, counts down, schedules the notification; no ad pays nothing.
+    // An ad pays the free diamonds, thanks, counts down, schedules the notification; no ad pays nothing.
     [Fact]
     public void FreeDiamondsByAdCountDownAndNotify()
     {
@@ -43,7 +43,7 @@ public class MenuTests
         Play.NoExceptions();
     }
 
-    // Job 13: ten seconds alive unlock A_NEW_BEGINNER: badge, Google Play report, the list of 16 with its total; the claim pays and is saved.
+    // Ten seconds alive unlock A_NEW_BEGINNER: badge, Google Play report, the list of 16 with its total; the claim pays and is saved.
     [Fact]
     public void AchievementUnlocksReportsAndIsClaimed()
     {
@@ -81,7 +81,7 @@ public class MenuTests
         Play.NoExceptions();
     }
 
-    // Job 15: the volumes survive a restart; back closes the open panel, else asks to exit; No hides, Yes saves and quits; the links open.
+    // The volumes survive a restart; back closes the open panel, else asks to exit; No hides, Yes saves and quits; the links open.
     [Fact]
     public void SettingsBackKeyExitAndLinks()
     {
@@ -137,7 +137,7 @@ public class MenuTests
         Play.NoExceptions();
     }
 
-    // Job 16: labels show the English texts; an unknown key shows "Missing".
+    // Labels show the English texts; an unknown key shows "Missing".
     [Fact]
     public void LabelsAreLocalizedAndUnknownKeysMissing()
     {
@@ -151,7 +151,7 @@ public class MenuTests
         Play.NoExceptions();
     }
 
-    // Job 17: the next mode unloads the arcade and shows "coming soon" (Play does nothing); the previous brings the arcade back.
+    // The next mode unloads the arcade and shows "coming soon" (Play does nothing); the previous brings the arcade back.
     [Fact]
     public void NextModeIsComingSoonAndPreviousBringsTheArcadeBack()
     {

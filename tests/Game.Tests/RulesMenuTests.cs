@@ -5,7 +5,7 @@ using Xunit;
 
 public class RulesMenuTests
 {
-    // Rule: a save's version (first) is older than the game's (second) → 1, newer → -1, same → 0; numbers, not text; only major.minor count.
+    // A save's version (first) is older than the game's (second) → 1, newer → -1, same → 0; numbers, not text; only major.minor count.
     [Theory]
     [InlineData("1.0", "1.1", 1)]
     [InlineData("2.0", "1.9", -1)]
@@ -20,7 +20,7 @@ public class RulesMenuTests
         Assert.Equal(_expected, compare.Invoke(GamePersistance.Instance, new object[] { _saved, _game }));
     }
 
-    // Rule: each tone keeps the palette's hue and multiplies saturation (light levels .7/.4/.35) or value (dark .7), for both colours.
+    // Each tone keeps the palette's hue and multiplies saturation (light levels .7/.4/.35) or value (dark .7), for both colours.
     [Theory]
     [InlineData(0, PaletteManager.ToneType.BASE, 0.2f, 0.8f, 0.3f, 0.95f, 0.3f, 0.25f)]
     [InlineData(0, PaletteManager.ToneType.LIGHT_LEVEL_1, 0.38f, 0.8f, 0.45f, 0.95f, 0.495f, 0.46f)]
@@ -45,7 +45,7 @@ public class RulesMenuTests
             && Mathf.Abs(_expected.b - _actual.b) < 1e-3f && _actual.a == 1f, _expected + " != " + _actual);
     }
 
-    // Rule: the next palette is the next owned one, skipping blocked ones and wrapping around.
+    // The next palette is the next owned one, skipping blocked ones and wrapping around.
     [Theory]
     [InlineData("0", 0, 0)]
     [InlineData("0,2", 0, 2)]
@@ -66,7 +66,7 @@ public class RulesMenuTests
         Play.NoExceptions();
     }
 
-    // Rule: something can be bought (and the shop's badge shows) when a blocked skin costs no more coins or diamonds than owned, a blocked palette no more coins.
+    // Something can be bought (and the shop's badge shows) when a blocked skin costs no more coins or diamonds than owned, a blocked palette no more coins.
     [Theory]
     [InlineData(0, 0, false, false, false)]
     [InlineData(99, 4, false, false, false)]

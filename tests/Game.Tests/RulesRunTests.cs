@@ -19,7 +19,7 @@ public class RulesRunTests
         Engine.Release();
     }
 
-    // Rule: no burst takes the turtle lane, an occupied lane or the lane the turtle booked, so a lane is always free.
+    // No burst takes the turtle lane, an occupied lane or the lane the turtle booked, so a lane is always free.
     [Fact]
     public void LanesAreNeverAllTaken()
     {
@@ -56,7 +56,7 @@ public class RulesRunTests
         Play.NoExceptions();
     }
 
-    // Rule: things that leave the screen go back to the pool and are used again; a burst keeps its lanes until its last thing is gone.
+    // Things that leave the screen go back to the pool and are used again; a burst keeps its lanes until its last thing is gone.
     [Fact]
     public void ThingsArePooledAndFreeTheirLanes()
     {
@@ -91,7 +91,7 @@ public class RulesRunTests
         Play.NoExceptions();
     }
 
-    // Rule: with enough obstacles on screen the next item is the bomb, with enough lanes taken it is the bubble.
+    // With enough obstacles on screen the next item is the bomb, with enough lanes taken it is the bubble.
     [Fact]
     public void ItemsComeByObstaclesAndTakenLanes()
     {
@@ -121,7 +121,7 @@ public class RulesRunTests
         Play.NoExceptions();
     }
 
-    // Rule: the result is the coins times the whole minutes played plus one; time shows as minutes:seconds, amounts with thousands separators.
+    // The result is the coins times the whole minutes played plus one; time shows as minutes:seconds, amounts with thousands separators.
     [Fact]
     public void TheFinishCountsWholeMinutes()
     {

@@ -73,7 +73,7 @@ public class RunTests
         Play.Seconds(1.5f);
     }
 
-    // Job 2: the player follows the finger, things fall in lanes, a vulnerable thing met pays coins, an obstacle kills.
+    // The player follows the finger, things fall in lanes, a vulnerable thing met pays coins, an obstacle kills.
     [Fact]
     public void ARunFollowsTheFingerPaysForPreyAndStopsOnAnObstacle()
     {
@@ -119,7 +119,7 @@ public class RunTests
         Play.NoExceptions();
     }
 
-    // Job 3: the switcher met flips the layer: the things change mode, the background turns round and swaps its colours.
+    // The switcher met flips the layer: the things change mode, the background turns round and swaps its colours.
     [Fact]
     public void TheSwitcherFlipsTheLayer()
     {
@@ -158,7 +158,7 @@ public class RunTests
         Play.NoExceptions();
     }
 
-    // Job 4: a bubble met follows the player and shields it from one obstacle; a bomb met explodes and defeats the things around.
+    // A bubble met follows the player and shields it from one obstacle; a bomb met explodes and defeats the things around.
     [Fact]
     public void TheBubbleShieldsAndTheBombExplodes()
     {
@@ -189,7 +189,7 @@ public class RunTests
         Play.NoExceptions();
     }
 
-    // Job 5: a diamond caught in a run shows on the HUD and is credited at the game finish.
+    // A diamond caught in a run shows on the HUD and is credited at the game finish.
     [Fact]
     public void ADiamondCaughtIsCreditedAtTheFinish()
     {
@@ -209,7 +209,7 @@ public class RunTests
         Play.NoExceptions();
     }
 
-    // Job 6: the pause button stops the run and shows the pause panel, resume goes on; the back key pauses, then goes home.
+    // The pause button stops the run and shows the pause panel, resume goes on; the back key pauses, then goes home.
     [Fact]
     public void PauseStopsTheRunAndTheBackKeyGoesHome()
     {
@@ -247,7 +247,7 @@ public class RunTests
         Play.NoExceptions();
     }
 
-    // Job 7: after a death a seen ad lets the run go on once; no, the countdown or no ad end it; the next death gets the whole countdown.
+    // After a death a seen ad lets the run go on once; no, the countdown or no ad end it; the next death gets the whole countdown.
     [Theory]
     [InlineData(false, "WatchAd")]
     [InlineData(true, "WatchAd")]
@@ -303,7 +303,7 @@ public class RunTests
         Play.NoExceptions();
     }
 
-    // Job 8: the game finish shows the result and the record, credits and saves the coins; retry and home; an interstitial every few games.
+    // The game finish shows the result and the record, credits and saves the coins; retry and home; an interstitial every few games.
     [Fact]
     public void TheGameFinishCreditsTheResultAndOffersRetryAndHome()
     {
@@ -359,7 +359,7 @@ public class RunTests
         Play.NoExceptions();
     }
 
-    // Job 18: in debug mode the buttons make the player invincible and add coins and diamonds; without it they do nothing.
+    // In debug mode the buttons make the player invincible and add coins and diamonds; without it they do nothing.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -381,7 +381,7 @@ public class RunTests
         Play.NoExceptions();
     }
 
-    // Job 20: at the game finish the screenshot canvas holds the run's coins, time and result, as the finish panel counts them.
+    // At the game finish the screenshot canvas holds the run's coins, time and result, as the finish panel counts them.
     [Fact]
     public void TheScreenshotCanvasHoldsTheRunAmounts()
     {

@@ -16,7 +16,7 @@ public class SaveTests
         Assert.True(Engine.QuitRequested);
     }
 
-    // Job 14: coins, diamonds, skin, palette, achievements and record survive a restart; an older save's version shows the update message once.
+    // Coins, diamonds, skin, palette, achievements and record survive a restart; an older save's version shows the update message once.
     [Fact]
     public void SaveSurvivesARestartAndAnOlderVersionShowsTheUpdateMessage()
     {
@@ -75,7 +75,7 @@ public class SaveTests
         Play.NoExceptions();
     }
 
-    // Job 19: with a save present, the test flag dumps it as JSON to new.txt.
+    // With a save present, the test flag dumps it as JSON to new.txt.
     [Fact]
     public void TestFlagDumpsTheSaveAsJson()
     {

@@ -22,7 +22,7 @@ public class ShopTests
         return Object.FindObjectsOfType<SkinElementController>().First(e => e.GetSkinType() == _skin).GetComponentInChildren<ImageColorModule>().GetComponent<Image>().color;
     }
 
-    // Job 10: a coin skin is refused when short of coins, then bought and worn; a diamond skin likewise; the next run wears it.
+    // A coin skin is refused when short of coins, then bought and worn; a diamond skin likewise; the next run wears it.
     [Fact]
     public void ShopSkinsAreBoughtWithCoinsOrDiamondsAndWorn()
     {
@@ -69,7 +69,7 @@ public class ShopTests
         Play.NoExceptions();
     }
 
-    // Job 11: a palette is bought with coins and used; the menu's colour change cycles through owned palettes only.
+    // A palette is bought with coins and used; the menu's colour change cycles through owned palettes only.
     [Fact]
     public void ShopColoursAreBoughtAndTheMenuCyclesOwnedOnes()
     {
@@ -108,7 +108,7 @@ public class ShopTests
         Play.NoExceptions();
     }
 
-    // Job 12: the treasures page with their titles and store prices; the store answers unpaid, pays only for this app's receipts.
+    // The treasures page with their titles and store prices; the store answers unpaid, pays only for this app's receipts.
     [Fact]
     public void ShopTreasuresPayOnlyForValidReceipts()
     {
