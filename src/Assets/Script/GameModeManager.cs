@@ -58,13 +58,13 @@ public class GameModeManager : MonoBehaviour
 
 	public void NextGameMode()
 	{
-        int prev = this.CurrentGameModeSelected + 1;
+        int next = this.CurrentGameModeSelected + 1;
 
         if (this.CurrentGameModeSelected < this.gameModeSceneNames.Length)
         {
             SceneManager.UnloadSceneAsync(this.gameModeSceneNames[this.CurrentGameModeSelected]);
         }
-		this.CurrentGameModeSelected = prev;
+		this.CurrentGameModeSelected = next;
 
         if (this.CurrentGameModeSelected > this.gameModeSceneNames.Length)
         {

@@ -76,17 +76,17 @@ public class ItemManager : MonoBehaviour {
 			
 			//Checks if can create a bubble or bomb
 			if(currentItemOnScreen == null){
-				int systemSeconds = 0;
+				int occupiedAnchors = 0;
 				foreach(CreationPointController aPoint in AnchorsManager.instance.Anchors){
 					if(aPoint.IsOccupied()){ 
-						systemSeconds++;
+						occupiedAnchors++;
 					}						
 				}					
 				
 				//Creates a bomb if there are several obstacle collitions OR pointers
 				if(thingManager.GetNumObstacles() >= obstaclesNumThreshold){
 					CreateItem(itemsPrefabs[0]);
-				}else if(systemSeconds >= pointersNumThreshold) {
+				}else if(occupiedAnchors >= pointersNumThreshold) {
 					CreateItem(itemsPrefabs[1]);
 				}else{
 					//Randomly thows to create a bubble or a bomb after a time

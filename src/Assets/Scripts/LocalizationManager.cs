@@ -35,9 +35,9 @@ public class LocalizationManager : SingletonMonobehaviour<LocalizationManager>{
 		//Check for available languages
 		LanguageScriptableObject[] languageScriptables 
 			= Resources.LoadAll<LanguageScriptableObject>("Localization");
-		foreach(LanguageScriptableObject siof in languageScriptables){
-			if(userSystemLanguage.Equals(siof.languageFile.key)){
-				LoadLocalizedTextFromLanguage(siof.languageFile.value);
+		foreach(LanguageScriptableObject languageScriptable in languageScriptables){
+			if(userSystemLanguage.Equals(languageScriptable.languageFile.key)){
+				LoadLocalizedTextFromLanguage(languageScriptable.languageFile.value);
 			}
 		}
 		

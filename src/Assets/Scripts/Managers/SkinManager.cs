@@ -60,7 +60,7 @@ public class SkinManager : SingletonMonobehaviour<SkinManager> {
   }
 
   public int GetIndexPackForCurrentSkin() {
-    int indexPacgFinded = 0;
+    int indexPackFinded = 0;
     for (int i = 0; i < Packs.Length; i++) {
       foreach (SkinTypes type in Packs[i].skinPack.value) {
         if (type.Equals(CurrentSkin)) {
@@ -68,7 +68,7 @@ public class SkinManager : SingletonMonobehaviour<SkinManager> {
         }
       }
     }
-    return indexPacgFinded;
+    return indexPackFinded;
   }
 
   public GameObject GetCurrentSkinPlayerPrefab() {

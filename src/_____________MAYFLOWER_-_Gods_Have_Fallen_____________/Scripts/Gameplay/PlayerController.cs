@@ -206,12 +206,12 @@ public class PlayerController : MonoBehaviour
         State = PlayerStates.NONE;
     }
 
-    public void PausePLayer()
+    public void PausePlayer()
     {
         State = PlayerStates.PAUSE;
     }
 
-    public void ResumePLayer()
+    public void ResumePlayer()
     {
         State = PlayerStates.PLAY;
     }

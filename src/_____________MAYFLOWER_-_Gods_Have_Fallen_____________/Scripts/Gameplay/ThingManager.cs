@@ -276,7 +276,7 @@ public class ThingManager : MonoBehaviour
         }
     }
 
-    public void SetThingsDesoyedBySingleBomb(int _thingsDestroyed)
+    public void SetThingsDestroyedBySingleBomb(int _thingsDestroyed)
     {
         if (OnThingsDestroyedSingleBomb != null)
         {

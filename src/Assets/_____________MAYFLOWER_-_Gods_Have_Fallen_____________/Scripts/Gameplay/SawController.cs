@@ -5,12 +5,12 @@ public class SawController : MonoBehaviour
     public float angleSpeed;
 
     CircleCollider2D myCollider;
-    SpriteRenderer mySpriterRenderer;
+    SpriteRenderer mySpriteRenderer;
 
     void Awake()
     {
         myCollider = GetComponent<CircleCollider2D>();
-        mySpriterRenderer = GetComponent<SpriteRenderer>();
+        mySpriteRenderer = GetComponent<SpriteRenderer>();
     }
 
     void Update()
@@ -21,13 +21,13 @@ public class SawController : MonoBehaviour
     public void Hide()
     {
         myCollider.enabled = false;
-        mySpriterRenderer.enabled = false;
+        mySpriteRenderer.enabled = false;
     }
 
     public void Show()
     {
         myCollider.enabled = true;
-        mySpriterRenderer.enabled = true;
+        mySpriteRenderer.enabled = true;
     }
 
     public void DeactivateCollider()

@@ -104,7 +104,7 @@ public class ArcadeGameMode : MonoBehaviour
                 Time.timeScale = 0;
                 thingManager.PauseManager();
                 itemManager.PauseManager();
-                player.PausePLayer();
+                player.PausePlayer();
                 BackgroundManager.Instance.StopMovement();
                 break;
 
@@ -117,7 +117,7 @@ public class ArcadeGameMode : MonoBehaviour
                 thingManager.ResumeManager();
                 itemManager.ResumeManager();
                 BackgroundManager.Instance.ResumeMovement();
-                player.ResumePLayer();
+                player.ResumePlayer();
                 StartCoroutine(ResumeToPlayCoroutine());
                 break;
         }   
@@ -128,7 +128,7 @@ public class ArcadeGameMode : MonoBehaviour
         BackgroundManager.Instance.StopMovement();
         thingManager.StopManager();
         itemManager.StopManager();
-        player.PausePLayer();
+        player.PausePlayer();
         playerDeathEffect.transform.position = player.transform.position;
 
         if (!adToContinueSeen)

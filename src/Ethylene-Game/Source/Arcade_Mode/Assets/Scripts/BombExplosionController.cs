@@ -11,7 +11,7 @@ public class BombExplosionController : MonoBehaviour
 
     public void DestroyMeAnimationEvent()
     {
-        ThingManager.Instance.SetThingsDesoyedBySingleBomb(ThingsDestroyedByMe);
+        ThingManager.Instance.SetThingsDestroyedBySingleBomb(ThingsDestroyedByMe);
         Destroy(gameObject);
     }
 

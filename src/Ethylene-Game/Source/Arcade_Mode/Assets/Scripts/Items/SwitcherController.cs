@@ -19,7 +19,7 @@ public class SwitcherController : Item
     private int positionsPassed;
 
     private Color[] possibleColors;
-    private int currenColor;
+    private int currentColor;
 
     private Vector2 sizeToCreatePositionsToPass;
 
@@ -39,7 +39,7 @@ public class SwitcherController : Item
         possibleColors[4] = Color.green;
         possibleColors[5] = Color.gray;
         possibleColors[6] = Color.cyan;
-        currenColor = 0;
+        currentColor = 0;
     }
 
     public override void MyMovement()
@@ -78,7 +78,7 @@ public class SwitcherController : Item
 
         spiral.transform.Rotate(0, 0, rotationSpeed * Time.deltaTime);
         core.transform.up = Vector3.up;
-        core.color = possibleColors[currenColor];
+        core.color = possibleColors[currentColor];
 
         if (transform.position.y < -Camera.main.orthographicSize - 3)
         {
@@ -108,14 +108,14 @@ public class SwitcherController : Item
     {
 
         yield return new WaitForSeconds(.15f);
-        int next = currenColor + 1;
+        int next = currentColor + 1;
 
         if (next >= possibleColors.Length)
         {
             next = 0;
         }
 
-        currenColor = next;
+        currentColor = next;
         yield return ChangeColorCoroutine();
     }
 
