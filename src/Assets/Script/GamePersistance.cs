@@ -185,7 +185,7 @@ public class GamePersistance : SingletonMonobehaviour<GamePersistance>
 	public void Load()
 	{
 		string thirdPartyPath = Application.persistentDataPath + DATA_SAVEFILE_NAME;
-		string androidPath = "/data/data/" + Application.bundleIdentifier + "/files/gameData.dat";
+		string androidPath = "/data/data/" + Application.bundleIdentifier + "/files" + DATA_SAVEFILE_NAME;
 		if (File.Exists(thirdPartyPath))
         {
             BinaryFormatter bFormatter = new BinaryFormatter();

@@ -12,7 +12,7 @@ public class ScreenshotCanvasController : MonoBehaviour
     {
         this.coinsText.text = ResourcesUtils.GetFormatted(ArcadeGameMode.Instance.Coins);
         this.timeText.text = TimeUtils.GetTimeFromSeconds(ArcadeGameMode.Instance.PlayTime);
-        int _multiplier = (int)(ArcadeGameMode.Instance.PlayTime / 60f) + 1;
+        int _multiplier = (int)(ArcadeGameMode.Instance.PlayTime / secondsToMultiplier) + 1;
         this.resultText.text = ResourcesUtils.GetFormatted(ArcadeGameMode.Instance.Coins * _multiplier);
     }
 }

@@ -57,8 +57,8 @@ public class UIManager : MonoBehaviour
 		adToContinue = seeAdToContinueTransition.GetComponent<AdToContinueController>();
 		gameFinishController = gameFinishTransition.GetComponent<GameFinishController>();
 
-		MusicSlider.value = PlayerPrefs.GetFloat("Music_Vol",1f);
-		FXSlider.value = PlayerPrefs.GetFloat("FX_Vol",1f);
+		MusicSlider.value = PlayerPrefs.GetFloat(SoundManager.MUSIC_VOL,1f);
+		FXSlider.value = PlayerPrefs.GetFloat(SoundManager.FX_VOL,1f);
 
 		showingCommingSoonGameMode = GameModeManager.Instance.hasIndexReachedTopLimit();
 
