@@ -12,7 +12,6 @@ public class GamePersistance : SingletonMonobehaviour<GamePersistance>
 	[Serializable]
 	public class Data
 	{
-        [System.NonSerialized] public string lel;
         [System.NonSerialized] public int adsForFreeDiamondsSeen;
 
 

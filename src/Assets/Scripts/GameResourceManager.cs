@@ -41,7 +41,7 @@ public class GameResourceManager : MonoBehaviour {
 		//Prewarm coins
 		poolCoins = new List<CoinController>();
 		for(int k = 0;k < numberPreWarmCoins;k++){
-			CoinController coin = Instantiate(coinPrefab) as CoinController;
+			CoinController coin = Instantiate(coinPrefab);
 			coin.transform.SetParent(this.transform);
 			coin.SetToPool();
 			poolCoins.Add(coin);
@@ -102,7 +102,7 @@ public class GameResourceManager : MonoBehaviour {
 		Transform transformToBePositionated = AnchorsManager.instance.Anchors[randomAnchor].transform;
 		
 		//Instance a new diamond into that position
-		DiamondController diamond = Instantiate(diamondPrefab) as DiamondController;
+		DiamondController diamond = Instantiate(diamondPrefab);
 		diamond.Initialize(this);
 		diamond.transform.position = transformToBePositionated.position;
 		diamond.transform.SetParent(this.transform);
@@ -133,7 +133,7 @@ public class GameResourceManager : MonoBehaviour {
 				coin = poolCoins[0];
 				poolCoins.RemoveAt(0);
 			}else {
-				coin = Instantiate(coinPrefab) as CoinController;
+				coin = Instantiate(coinPrefab);
 			}
 			coin.Initialize(_playerTransform, this);
 			coin.transform.position = _thingPosition;

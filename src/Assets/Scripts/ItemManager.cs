@@ -116,7 +116,7 @@ public class ItemManager : MonoBehaviour {
 	/// </summary>
 	private void CreateSwitcher() {
 		//Instances a new SwitcherController
-		SwitcherController switcher = Instantiate(switcherPrefab) as SwitcherController;
+		SwitcherController switcher = Instantiate(switcherPrefab);
 		
 		//Sets position in a random anchor
 		Vector3 switcherPosition = 
@@ -159,7 +159,7 @@ public class ItemManager : MonoBehaviour {
 		//Check for null in the gameOver
 		if(currentItemOnScreen == null) {
 			//Instances a new item
-			Item item = Instantiate(_selectedPrefab) as Item;
+			Item item = Instantiate(_selectedPrefab);
 			
 			//Sets position in a random inner anchor
 			Vector3 itemPosition = 

@@ -46,18 +46,18 @@ public class AchievementsManager : MonoBehaviour
 	{
 		if(SingletonMonobehaviour<GameController>.Instance.GameState.Equals(GameController.GameStates.PLAY))
 		{
-			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.A_NEW_BEGINNER].UpdateProgress((float)ArcadeGameMode.Instance.TotalAliveSingleGame);
-			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.EXPERIENCED_SURVIVOR].UpdateProgress((float)ArcadeGameMode.Instance.TotalAliveSingleGame);
-			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.ULTIMATE_SURVIVOR].UpdateProgress((float)ArcadeGameMode.Instance.TotalAliveSingleGame);
-			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.DEFINITIVE_SURVIVOR].UpdateProgress((float)ArcadeGameMode.Instance.TotalAliveSingleGame);
-			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.THE_PACIFIST].UpdateProgress((float)ThingManager.Instance.TimeBeingPacifist);
-			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.NO_MERCY].UpdateProgress((float)ThingManager.Instance.TimeNoMercy);
+			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.A_NEW_BEGINNER].UpdateProgress(ArcadeGameMode.Instance.TotalAliveSingleGame);
+			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.EXPERIENCED_SURVIVOR].UpdateProgress(ArcadeGameMode.Instance.TotalAliveSingleGame);
+			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.ULTIMATE_SURVIVOR].UpdateProgress(ArcadeGameMode.Instance.TotalAliveSingleGame);
+			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.DEFINITIVE_SURVIVOR].UpdateProgress(ArcadeGameMode.Instance.TotalAliveSingleGame);
+			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.THE_PACIFIST].UpdateProgress(ThingManager.Instance.TimeBeingPacifist);
+			SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.NO_MERCY].UpdateProgress(ThingManager.Instance.TimeNoMercy);
 		}
 
-		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.BUBBLASTER].UpdateProgress((float)ItemManager.Instance.TimeSingleBubbleAlive);
-		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.RISK_TAKER].UpdateProgress((float)ItemManager.Instance.TimeNotTouchingSwitcher);
-		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.MASTER_OF_SWITCHER].UpdateProgress((float)ItemManager.Instance.SwitchersGotSingleRun);
-		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.ACTUAL_FIGHTER].UpdateProgress((float)ThingManager.Instance.EnemiesDefeatedSingleMatch);
+		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.BUBBLASTER].UpdateProgress(ItemManager.Instance.TimeSingleBubbleAlive);
+		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.RISK_TAKER].UpdateProgress(ItemManager.Instance.TimeNotTouchingSwitcher);
+		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.MASTER_OF_SWITCHER].UpdateProgress(ItemManager.Instance.SwitchersGotSingleRun);
+		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.ACTUAL_FIGHTER].UpdateProgress(ThingManager.Instance.EnemiesDefeatedSingleMatch);
 
 		foreach(AchievementScriptableObject t in SingletonMonobehaviour<GameAchievements>.Instance.Achievements.Values)
 		{
@@ -78,7 +78,7 @@ public class AchievementsManager : MonoBehaviour
 			}
 		}
 
-		float percentageUnlocked = (float)achievementsUnlocked / (float)achievementElements.Count;
+		float percentageUnlocked = (float)achievementsUnlocked / achievementElements.Count;
 		this.totalUnlockedText.text = string.Format("TOTAL {0}%", Mathf.RoundToInt(percentageUnlocked * 100.0f));
 	}
 
@@ -101,7 +101,7 @@ public class AchievementsManager : MonoBehaviour
 
 	void HandleThingsDestroyedBySingleBomb(int _thingsDestroyed)
 	{
-		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.BOMBLASTER].UpdateProgress((float)_thingsDestroyed);
+		SingletonMonobehaviour<GameAchievements>.Instance.Achievements[GameAchievements.AchievementType.BOMBLASTER].UpdateProgress(_thingsDestroyed);
 	}
 
 	public IEnumerator ClaimAchievement(AchievementController _achievement)

@@ -25,7 +25,7 @@ public class ParticleManager : MonoBehaviour {
       DoPlay(particlePool[_particleObject], _parentTransform.position, Quaternion.identity);
     }
     else {
-      GameObject particleInstance = Instantiate(_particleObject) as GameObject;
+      GameObject particleInstance = Instantiate(_particleObject);
       particleInstance.transform.SetParent(_parentTransform);
       particleInstance.transform.localPosition = Vector3.zero;
 
@@ -41,7 +41,7 @@ public class ParticleManager : MonoBehaviour {
       DoEmit(particlePool[_particleObject], _position, _rotation);
     }
     else {
-      GameObject particleInstance = Instantiate(_particleObject) as GameObject;
+      GameObject particleInstance = Instantiate(_particleObject);
 
       ParticleSystem particleSystem = particleInstance.GetComponent<ParticleSystem>();
       particlePool.Add(_particleObject, particleSystem);
@@ -55,7 +55,7 @@ public class ParticleManager : MonoBehaviour {
       DoPlay(particlePool[_particleObject], _position, _rotation);
     }
     else {
-      GameObject particleInstance = Instantiate(_particleObject) as GameObject;
+      GameObject particleInstance = Instantiate(_particleObject);
 
       ParticleSystem particleSystem = particleInstance.GetComponent<ParticleSystem>();
       particlePool.Add(_particleObject, particleSystem);

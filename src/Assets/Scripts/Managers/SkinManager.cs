@@ -72,8 +72,7 @@ public class SkinManager : SingletonMonobehaviour<SkinManager> {
   }
 
   public GameObject GetCurrentSkinPlayerPrefab() {
-    GameObject prefab = Skins[CurrentSkin].skinPrefab.gameObject;
-    return prefab;
+    return Skins[CurrentSkin].skinPrefab.gameObject;
   }
 
   public void SetCurrentSkin(SkinTypes _currentSkin) {

@@ -31,7 +31,7 @@ public class PaginationController : MonoBehaviour
 		
 		for (int i = 0; i < _size; i++) 
 		{
-			Image element = Instantiate(elementPrefab) as Image;
+			Image element = Instantiate(elementPrefab);
 			element.transform.SetParent(transform);
 			
 			Elements.Add(element);

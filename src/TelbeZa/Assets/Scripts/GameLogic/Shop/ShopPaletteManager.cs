@@ -65,8 +65,7 @@ public class ShopPaletteManager : ShopTab
         }
 
         //Instantiate new preview color ball
-        ColorBallElementController temp = ((ColorBallElementController)Instantiate(colorBallPrefab));
-        PaletteInPreview = temp;
+        PaletteInPreview = Instantiate(colorBallPrefab);
         PaletteInPreview.Initialize(this, _palette, true);
         PaletteInPreview.transform.SetParent(previewAnchor);
         PaletteInPreview.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
@@ -89,7 +88,7 @@ public class ShopPaletteManager : ShopTab
                 {
                     PaletteScriptableObject palette = palettes[paletteIndex];
 
-                    ColorBallElementController temp = ((ColorBallElementController)Instantiate(colorBallPrefab));
+                    ColorBallElementController temp = Instantiate(colorBallPrefab);
                     temp.Initialize(this, palette, false);
                     temp.transform.SetParent(GetGridLayout().transform);
                     temp.transform.localScale = Vector3.one;
@@ -105,7 +104,7 @@ public class ShopPaletteManager : ShopTab
                 }
                 else
                 {
-                    DefaultElementController temp = ((DefaultElementController)Instantiate(defaultElementPrefab));
+                    DefaultElementController temp = Instantiate(defaultElementPrefab);
                     temp.Initialize(this, false);
                     temp.transform.SetParent(GetGridLayout().transform);
                 }

@@ -64,8 +64,7 @@ public class ShopSkinManager : ShopTab
         }
 
         //Instantiate new preview skin
-        SkinElementController temp = ((SkinElementController)Instantiate(_prefab.skinForUIPrefab));
-        SkinInPreview = temp;
+        SkinInPreview = Instantiate(_prefab.skinForUIPrefab);
         SkinSelected = _prefab.skinType;
         SkinInPreview.Initialize(this, _prefab, true);
         SkinInPreview.transform.SetParent(previewAnchor);
@@ -86,7 +85,7 @@ public class ShopSkinManager : ShopTab
             {
                 if (!skins[skinIndex].skinType.Equals(SkinManager.SkinTypes.NONE))
                 {
-                    SkinElementController temp = ((SkinElementController)Instantiate(skins[skinIndex].skinForUIPrefab));
+                    SkinElementController temp = Instantiate(skins[skinIndex].skinForUIPrefab);
                     temp.Initialize(this, skins[skinIndex], false);
                     temp.transform.SetParent(GetGridLayout().transform);
                     temp.transform.localPosition = Vector3.zero;
@@ -103,7 +102,7 @@ public class ShopSkinManager : ShopTab
                 }
                 else
                 {
-                    DefaultElementController temp = ((DefaultElementController)Instantiate(defaultElementPrefab));
+                    DefaultElementController temp = Instantiate(defaultElementPrefab);
                     temp.Initialize(this, false);
                     temp.transform.SetParent(GetGridLayout().transform);
                 }

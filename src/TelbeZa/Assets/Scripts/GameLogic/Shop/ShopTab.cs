@@ -56,7 +56,7 @@ public abstract class ShopTab : MonoBehaviour
             Destroy(previewAnchor.GetChild(0).gameObject);
         }
 
-        DefaultElementController temp = ((DefaultElementController)Instantiate(defaultElementPrefab));
+        DefaultElementController temp = Instantiate(defaultElementPrefab);
         temp.Initialize(this, true);
         temp.transform.SetParent(previewAnchor.transform);
         temp.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;

@@ -384,8 +384,7 @@ public class ShopUIManager : MonoBehaviour
         
     private void UseSkin()
     {
-        SkinManager.SkinTypes tempSkinType = skinTabManager.SkinSelected;
-        SingletonMonobehaviour<SkinManager>.Instance.ChangeSkin(tempSkinType);
+        SingletonMonobehaviour<SkinManager>.Instance.ChangeSkin(skinTabManager.SkinSelected);
     }
 
     private void BuyPalette()

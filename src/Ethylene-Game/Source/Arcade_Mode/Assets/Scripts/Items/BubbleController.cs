@@ -109,8 +109,7 @@ public class BubbleController : Item
                 if(_other.CompareTag("Player"))
                 {
                     SoundManager.Instance.Play2DSound(bubbleCollidesPlayerFX);
-                    PlayerController pC = _other.gameObject.GetComponent<PlayerController>() as PlayerController;
-                    player = pC;
+                    player = _other.gameObject.GetComponent<PlayerController>();
                     state = BubbleStates.FOLLOWING;
                 }
                 break;
