@@ -187,39 +187,31 @@ public class GamePersistance : SingletonMonobehaviour<GamePersistance>
 		string androidPath = "/data/data/" + Application.bundleIdentifier + "/files" + DATA_SAVEFILE_NAME;
 		if (File.Exists(thirdPartyPath))
         {
-            BinaryFormatter bFormatter = new BinaryFormatter();
-			FileStream file = File.Open(thirdPartyPath, FileMode.Open);
-			try
-			{
-				Data data = (Data)bFormatter.Deserialize(file);
-				file.Close();
-				data.LoadData();
-				CheckForNewVersion(data.gameVersion);
-			}
-			catch (SerializationException)
-			{
-				//An unreadable save: the game starts as a new one
-				file.Close();
-			}
+            LoadFromFile(thirdPartyPath);
         }
 		else if (File.Exists(androidPath))
 		{
-            BinaryFormatter bFormatter = new BinaryFormatter();
-			FileStream file = File.Open(androidPath, FileMode.Open);
-			try
-			{
-				Data data = (Data)bFormatter.Deserialize(file);
-				file.Close();
-				data.LoadData();
-				CheckForNewVersion(data.gameVersion);
-			}
-			catch (SerializationException)
-			{
-				//An unreadable save: the game starts as a new one
-				file.Close();
-			}
+            LoadFromFile(androidPath);
 		}
         ready = true;
+	}
+
+	void LoadFromFile(string _path)
+	{
+		BinaryFormatter bFormatter = new BinaryFormatter();
+		FileStream file = File.Open(_path, FileMode.Open);
+		try
+		{
+			Data data = (Data)bFormatter.Deserialize(file);
+			file.Close();
+			data.LoadData();
+			CheckForNewVersion(data.gameVersion);
+		}
+		catch (SerializationException)
+		{
+			//An unreadable save: the game starts as a new one
+			file.Close();
+		}
 	}
 
 	int[] GetFormattedVersion(string _version)
