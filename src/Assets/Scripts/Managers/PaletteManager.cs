@@ -101,7 +101,6 @@ public class PaletteManager : SingletonMonobehaviour<PaletteManager> {
   }
 
   public int GetIndexPackForCurrentPalette() {
-    int indexPackFinded = 0;
     for (int i = 0; i < Packs.Count; i++) {
       foreach (PaletteScriptableObject scriptable in Packs[i].palettePack.value) {
         if (scriptable != null) {
@@ -112,7 +111,7 @@ public class PaletteManager : SingletonMonobehaviour<PaletteManager> {
       }
     }
 
-    return indexPackFinded;
+    return 0;
 
 
   }

@@ -60,7 +60,6 @@ public class SkinManager : SingletonMonobehaviour<SkinManager> {
   }
 
   public int GetIndexPackForCurrentSkin() {
-    int indexPackFinded = 0;
     for (int i = 0; i < Packs.Length; i++) {
       foreach (SkinTypes type in Packs[i].skinPack.value) {
         if (type.Equals(CurrentSkin)) {
@@ -68,7 +67,7 @@ public class SkinManager : SingletonMonobehaviour<SkinManager> {
         }
       }
     }
-    return indexPackFinded;
+    return 0;
   }
 
   public GameObject GetCurrentSkinPlayerPrefab() {
